@@ -23,4 +23,9 @@ public class CaptureScreenshot : MonoBehaviour {
 	/// </summary>
 	private int fileNo = 0;
 
+	public void TakeScreenshot(){
+		Application.CaptureScreenshot (path + "/" + fileName + fileNo + ".png", (int)quality);
+		fileNo++;
+	}
+
 }

@@ -13,5 +13,6 @@ public class MainMenu : MonoBehaviour {
 	
 
 	public void StartGame(){
+		Application.LoadLevel ("Loading");
 	}
 }
