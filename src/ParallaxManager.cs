@@ -28,8 +28,11 @@ public class ParallaxManager : MonoBehaviour {
 		// After the car is replaced on revive, the new car is found and the step in between is
 		// skipped.
 		if (car == null) {
-			if(FindObjectOfType<CarScript>())
+			if(FindObjectOfType<CarScript>()){
 				car = FindObjectOfType<CarScript> ().transform;
+				lastPositionX = car.position.x;
+				lastPositionY = car.position.y;
+			}
 			return;
 		}
 

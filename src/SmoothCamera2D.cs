@@ -20,7 +20,8 @@ public class SmoothCamera2D : MonoBehaviour {
 			car = FindObjectOfType<CarScript>();
 			// The first frame only finds the car; the camera starts following it on the next
 			// frame.
-			target = car.transform;
+			if (car)
+				target = car.transform;
 			return;
 		}
 		if (target)

@@ -198,8 +198,10 @@ public class JobTests {
 	public void VideoAfterCrashPutsANewCarAboveTheWreckThatAllFollow () {
 		Game ();
 		Run ("touch Toto Ground", "wait 3");
-		Vector3 wreck = Program.Find ("Car").transform.position;
+		Vector3 wreck = Program.Find ("Car").transform.position, layer = Program.Find ("Layer2").transform.position;
 		Run ("call GameManager WatchVideoCrash", "wait 0.5");
+		// the layers skip the jump to the new car
+		Assert.Equal (layer, Program.Find ("Layer2").transform.position);
 		Transform car = Program.Find ("Car").transform;
 		Assert.Equal (wreck.y + 3, car.position.y, 3);
 		Assert.Equal (1, Time.timeScale);
