@@ -142,7 +142,7 @@ public class CarScript : MonoBehaviour {
 		if (fuel > 100)
 			fuel = 100;
 		//Calculate JointVelocity
-		bool stat = IsGrounded ();
+		bool grounded = IsGrounded ();
 
 		// Converts joint speed from degrees to radians and multiplies by the radius to get the
 		// speed of the tyre edge. The 0.8 factor scales it down before it is compared with body
@@ -155,7 +155,7 @@ public class CarScript : MonoBehaviour {
 		audioSource.pitch = 0.4f + velocity / 30;
 
 		//Drift smoke
-		if ((Mathf.Abs (jointLinearSpeed - velocity) > 0.7f) && stat) {
+		if ((Mathf.Abs (jointLinearSpeed - velocity) > 0.7f) && grounded) {
 
 			if (!particles.isPlaying) {
 				
@@ -239,7 +239,7 @@ public class CarScript : MonoBehaviour {
 		else 
 			torqueDir = 0;
 		//Gravity Torque
-		float gravityTorque = stat ? 0 : 40;
+		float gravityTorque = grounded ? 0 : 40;
 		//Torque Control
 		if (torqueDir != 0) {
 
@@ -249,7 +249,7 @@ public class CarScript : MonoBehaviour {
 			physicsBody.AddTorque (0);
 		}
 
-		if (reversePressed && stat) {
+		if (reversePressed && grounded) {
 
 			// Reverse builds up twice as fast as forward but is capped at half the forward limit.
 			if (speed > -maxAcceleration/2) {
@@ -268,7 +268,7 @@ public class CarScript : MonoBehaviour {
 			motor.motorSpeed = -speed;
 			backWheelJoint.motor = motor; 
 			
-		} else if (acceleratePressed && stat) {
+		} else if (acceleratePressed && grounded) {
 
 			if (speed < maxAcceleration) {
 				speed += acceleration * Time.fixedDeltaTime;
@@ -283,7 +283,7 @@ public class CarScript : MonoBehaviour {
 			motor.motorSpeed = -speed;
 			backWheelJoint.motor = motor; 
 		    
-		} else if (stat) {
+		} else if (grounded) {
 			
 			// With no input on the ground the motor is turned off and speed winds down toward 0,
 			// so the next press starts from a lower value.
