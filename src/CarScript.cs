@@ -147,7 +147,7 @@ public class CarScript : MonoBehaviour {
 		// Converts joint speed from degrees to radians and multiplies by the radius to get the
 		// speed of the tyre edge. The 0.8 factor scales it down before it is compared with body
 		// velocity.
-		jointLinearSpeed = Mathf.Abs (backWheelCollider.radius * (backWheelJoint.jointSpeed * 0.0174533f)) * 0.8f;
+		jointLinearSpeed = Mathf.Abs (backWheelCollider.radius * (backWheelJoint.jointSpeed * Mathf.Deg2Rad)) * 0.8f;
 		velocity = physicsBody.velocity.magnitude;
 		engineRPM = Mathf.Abs (backWheelJoint.jointSpeed / maxAcceleration);
 
