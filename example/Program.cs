@@ -187,7 +187,7 @@ public static class Program {
 		totoDown.gamePlayUI = m.playGUI;
 		totoDown.crashUI = m.crashGUI;
 
-		GameObject.Instantiate (carPrefab, new Vector3 (0, 1, 0), Quaternion.Euler (Vector3.zero));
+		GameObject.Instantiate (carPrefab, new Vector3 (0, 1, 0), Quaternion.identity);
 		GameObject cam = Make ("Camera");
 		cam.transform.position = new Vector3 (0, 0, -10);
 		cam.AddComponent<Camera> ();

@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour {
 			Destroy(temp);
 
 			// A fresh car replaces the wreck because the crash destroyed the driver's joints.
-			temp = Instantiate(carPrefab, pos , Quaternion.Euler(new Vector3(0,0,0))) as GameObject;
+			temp = Instantiate(carPrefab, pos , Quaternion.identity) as GameObject;
 			temp.GetComponent<CarScript>().Refuel();
 
 			break;

@@ -48,7 +48,7 @@ namespace UnityEngine {
 	public struct Quaternion {
 		public Vector3 eulerAngles;
 
-		public static Quaternion Euler (Vector3 euler) { return new Quaternion { eulerAngles = euler }; }
+		public static Quaternion identity { get { return new Quaternion (); } }
 	}
 
 	public static class Mathf {
