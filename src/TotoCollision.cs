@@ -11,8 +11,6 @@ public class TotoCollision : MonoBehaviour {
 
 		// Only the first contact matters; the loop always ends after one pass.
 		foreach (ContactPoint2D hit in coll.contacts) {
-		
-		CarScript car = FindObjectOfType<CarScript> ();
 
 		if(totoBodyJoint != null){
 			Destroy(totoBodyJoint);
